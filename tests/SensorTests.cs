@@ -18,7 +18,7 @@ using Xunit;
 // The stand-in keeps the world in statics, so the tests run one at a time, each in an empty world.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class SensorTests
 {
     // World seconds: the sensor reads 0 as 08:00.
     private const double Noon = 4 * 3600, Night = 12 * 3600;
@@ -27,7 +27,7 @@ public class JobTests
     private readonly Player ann = new Player { Name = "Ann" };
     private readonly WorldObject origin = new WorldObject();
 
-    public JobTests()
+    public SensorTests()
     {
         NetObjectManager.Objects.Clear();
         UserManager.OnlineUsers.Clear();
